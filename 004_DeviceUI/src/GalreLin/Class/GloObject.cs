@@ -1,0 +1,16 @@
+/*
+ * Process-wide JSON state; CheckVersion reads UpdateInfo's Ignore_Version and writes its
+ * LastCheckeDate.
+ */
+using Newtonsoft.Json.Linq;
+
+namespace GalreLin.Class
+{
+    public class GloObject
+    {
+        public GloObject() { }
+        public static JObject Global = new JObject();
+        public static JObject UpdateInfo = new JObject();
+    }
+
+}
