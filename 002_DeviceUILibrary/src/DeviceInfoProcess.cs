@@ -287,7 +287,7 @@ namespace DeviceUILibrary
                 {
                     // Writes a diagnostic copy of the result beside the temp catalogue when
                     // TestDeviceUIFlag is on.
-                    LogProcess.Log_Test_FullPath(strTempPath + "\\DeviceTest", "DeviceConfigInfo => \n" + strDeviceInfo_Result + "\n");
+                    UtilityUI.LogManager.Log_Test_FullPath(strTempPath + "\\DeviceTest", "DeviceConfigInfo => \n" + strDeviceInfo_Result + "\n");
                 }
                 return strDeviceInfo_Result;
             }
@@ -297,7 +297,7 @@ namespace DeviceUILibrary
                 // the full exception text. Only the message is logged, and execution falls through
                 // to return empty.
                 MessageBox.Show(ex.ToString());
-                LogProcess.LogOut(ex.Message);
+                UtilityUI.LogManager.LogOut(ex.Message);
             }
             return string.Empty;
         }

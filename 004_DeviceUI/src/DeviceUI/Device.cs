@@ -45,7 +45,7 @@ namespace DeviceUI
         public bool KeyHandled;
         private double Conver_Value = 10;
         private const int WM_COPYDATA = 0x4A;
-        public Bitmap Map;
+        public System.Drawing.Bitmap Map;
         private Device_SDK.PROFILE_TYPE mPROFILE_TYPE;
         private MacroSDK macroSDK;
         private List<MacroAPI.MACRO_DATA_EX> _DATA_Exes;
@@ -533,11 +533,11 @@ namespace DeviceUI
             string strDeviceName = string.Empty;
             try
             {
-                if (mDeviceCLS.ConnectModel == Enum_ConnectModel.Wired.ToString())
+                if (mDeviceCLS.ConnectModel == Enum_ConnectModel.Direct.ToString())
                 {
                     //有线
                 }
-                else if (mDeviceCLS.ConnectModel == Enum_ConnectModel.Wireless.ToString())
+                else if (mDeviceCLS.ConnectModel == Enum_ConnectModel.Dongle.ToString())
                 {
                     //无线
                     DeviceCLS.DongleFlag = false;
@@ -1286,7 +1286,7 @@ namespace DeviceUI
                 InitMacro();
                 Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
                 var bs = (BitmapSource)ii.Source;
-                Bitmap bp = new Bitmap(bs.PixelWidth, bs.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+                System.Drawing.Bitmap bp = new System.Drawing.Bitmap(bs.PixelWidth, bs.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
                 System.Drawing.Imaging.BitmapData bd = bp.LockBits(new Rectangle(System.Drawing.Point.Empty, bp.Size),
                     System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
                 bs.CopyPixels(Int32Rect.Empty, bd.Scan0, bd.Height * bd.Stride, bd.Stride);

@@ -12,7 +12,7 @@ namespace DeviceUI
     /// </summary>
     public partial class SettingColor : Window
     {
-        public Bitmap Map;
+        public System.Drawing.Bitmap Map;
         public SettingColor()
         {
             InitializeComponent();
@@ -30,7 +30,7 @@ namespace DeviceUI
         public void GetMap()
         {
             var tempSource = (BitmapSource)imgColorGrid.Source;//dst:类型为Image
-            Map = new Bitmap(tempSource.PixelWidth, tempSource.PixelHeight,System.Drawing.Imaging.PixelFormat.Format32bppPArgb);//form32bppPArgb
+            Map = new System.Drawing.Bitmap(tempSource.PixelWidth, tempSource.PixelHeight,System.Drawing.Imaging.PixelFormat.Format32bppPArgb);//form32bppPArgb
         }
 
         private void imgColorGrid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

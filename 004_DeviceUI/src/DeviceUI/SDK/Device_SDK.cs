@@ -27,7 +27,7 @@ namespace DeviceUI.SDK
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
         public struct DEVICE_DATA_ITEM1
         {
-            public DEVICE_DATA_HEAD Head;
+            public kmp_SDK.DEVICE_DATA_HEAD Head;
             public MACRO_DATA Data;
         }
 
