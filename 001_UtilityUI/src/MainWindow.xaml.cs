@@ -22,6 +22,7 @@ using System.Windows.Media;
 using System.Windows.Navigation;
 using System.Xml.Linq;
 using UNI.AppCommon5;
+using UtilityUI.Class;
 using MessageBox = System.Windows.MessageBox;
 
 namespace UtilityUI
@@ -407,6 +408,7 @@ namespace UtilityUI
                     {
                         ((IDeviceAction)m_lstBeforeShowDeviceUI[0]).OnShow(false, "隐藏设备UI");
                     }
+                    ctrlContent.Content = m_cmcCodeUnionLogin;
                     m_lstBeforeShowDeviceUI.Clear();
                 }
                 else
@@ -449,6 +451,14 @@ namespace UtilityUI
         /// <param name="e"></param>
         private void btnPopCheckUpdate_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                UpdateProgram();
+            }
+            catch (Exception ex)
+            {
+                PrintError(ex);
+            }
         }
 
         /// <summary>
@@ -476,6 +486,14 @@ namespace UtilityUI
         /// <param name="e"></param>
         private void btnVersion_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                MessageBox.Show(m_strInstallNum, "GamingUtility");
+            }
+            catch (Exception ex)
+            {
+                PrintError(ex);
+            }
         }
         #endregion 点击事件
         #region 代码联合正常通过判断（登录、产品详情）
@@ -523,7 +541,6 @@ namespace UtilityUI
             }
             ctrlContent.Content = m_cmcCodeUnionLogin;
             m_lstBeforeShowDeviceUI.Clear();
-            m_windowLogin.Close();
         }
 
         public void LoadLoginInfo_Refresh()

@@ -71,6 +71,19 @@ namespace UtilityUI
         }
 
         /// <summary>
+        /// Excel 2003 XML 工作簿模板：文档属性、样式和一个带空表格的工作表
+        /// </summary>
+        private const string c_strExcelTemplate =
+            "<?xml version=\"1.0\"?>" +
+            "<?mso-application progid=\"Excel.Sheet\"?>" +
+            "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:o=\"urn:schemas-microsoft-com:office:office\"" +
+            " xmlns:x=\"urn:schemas-microsoft-com:office:excel\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\">" +
+            "<DocumentProperties xmlns=\"urn:schemas-microsoft-com:office:office\"><Author/><LastAuthor/><Created/><LastSaved/></DocumentProperties>" +
+            "<Styles><Style ss:ID=\"Default\" ss:Name=\"Normal\"/></Styles>" +
+            "<Worksheet ss:Name=\"Sheet1\"><Table/></Worksheet>" +
+            "</Workbook>";
+
+        /// <summary>
         /// 根据指定路径保存数据表数据到excel表格
         /// </summary>
         /// <param name="dt">DataTable数据，内存中的表</param>
@@ -91,6 +104,7 @@ namespace UtilityUI
             try
             {
                 XmlDocument xmldoc = new XmlDocument();
+                xmldoc.LoadXml(c_strExcelTemplate);
 
                 XmlNodeList nodes = xmldoc.DocumentElement.ChildNodes;
                 XmlElement docPropsEle = null;

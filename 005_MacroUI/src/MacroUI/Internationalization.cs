@@ -15,7 +15,7 @@ namespace MacroUI
     using System.Text.RegularExpressions;
     using System.Windows;
 
-    internal class Internationalization
+    public class Internationalization
     {
         #region - Propertys -
         /// <summary>

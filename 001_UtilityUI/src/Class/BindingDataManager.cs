@@ -6,7 +6,7 @@
 using System.Windows;
 using System.Windows.Data;
 
-namespace GalreLin.Class
+namespace UtilityUI.Class
 {
     public class BindingDataManager
     {

@@ -7,7 +7,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 
-namespace GalreLin.Class
+namespace UtilityUI.Class
 {
     public class CommonPath
     {
@@ -40,8 +40,8 @@ namespace GalreLin.Class
           
         }
         /// <summary>
-        /// Builds the log file path in the per-user folder one level above the settings folder. Any
-        /// exception is swallowed, so callers never see a failure.
+        /// Appends the message to the log file in the per-user folder one level above the settings
+        /// folder. Any exception is swallowed, so callers never see a failure.
         /// </summary>
         public static void WriteLog(String logMessage)
         {
@@ -50,6 +50,8 @@ namespace GalreLin.Class
                 string appDataPath = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 string dirPath = string.Format(@"{0}\Evritra\GalreLin Central\{1}\", appDataPath, UserName);
                 string logFilePath = dirPath + ErrorFile;
+                Directory.CreateDirectory(dirPath);
+                File.AppendAllText(logFilePath, DateTime.Now.ToString() + " " + logMessage + Environment.NewLine);
             }
             catch (Exception) {
             }

@@ -4,7 +4,7 @@
  */
 using Newtonsoft.Json.Linq;
 
-namespace GalreLin.Class
+namespace UtilityUI.Class
 {
     public class GloObject
     {

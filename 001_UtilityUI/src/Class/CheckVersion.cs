@@ -17,7 +17,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows;
 
-namespace GalreLin.Class
+namespace UtilityUI.Class
 {
     public class CheckVersion
     {

@@ -1,4 +1,4 @@
-namespace GalreLin.Class
+namespace UtilityUI.Class
 {
     public enum VersionStatus
     {

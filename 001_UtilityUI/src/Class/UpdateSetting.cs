@@ -4,7 +4,7 @@
  */
 using System.ComponentModel;
 
-namespace GalreLin.Class
+namespace UtilityUI.Class
 {
     public class UpdateSetting : INotifyPropertyChanged
     {
