@@ -417,7 +417,7 @@ namespace DeviceUI
                 };
                 btnProfileOut.Click += delegate (object s, RoutedEventArgs e)
                 {
-                    var name = comPofile.Text;
+                    var name = (comPofile.SelectedItem as ProfileName).Name;
                     SaveFileDialog saveFileDialog = new SaveFileDialog();
                     saveFileDialog.Title = Internationalization.FindString("Utility.Profile.Export");
                     saveFileDialog.RestoreDirectory = true;
@@ -849,10 +849,10 @@ namespace DeviceUI
                 string programData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 string path = string.Format(@"{0}\Public Game\GamingUtility\{1}",
                     programData, @"Tools\DeviceUpdate.exe");
-                var RunPath = "\"" + System.Windows.Forms.Application.ExecutablePath;
+                var RunPath = "\"" + System.Windows.Forms.Application.ExecutablePath + "\"";
                 if (RunPath.Contains("GamingUtilityUI.exe"))
                 {
-                    RunPath = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("GamingUtilityUI.exe", "GamingUtility.exe");
+                    RunPath = "\"" + System.Windows.Forms.Application.ExecutablePath.Replace("GamingUtilityUI.exe", "GamingUtility.exe") + "\"";
                 }
                 MessageBox.Show(path);
                 string args = string.Format("device={0} device_path={1} extra={2} time={3} pair={4} RunPath={5}",
@@ -1092,7 +1092,7 @@ namespace DeviceUI
                     try
                     {
                         this.list_Functon.SelectedIndex = 1;
-                        var MACRO_DATA = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID,
+                        MACRO_DATA = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID,
                             (byte)keyIndex, this.mPROFILE_TYPE.KeyTable[keyIndex].cbFunctionIndex);
                         this.ShowMacroList(MACRO_DATA);
                     }
@@ -1804,6 +1804,7 @@ namespace DeviceUI
                     {
                         if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (byte)CheckKeyIndex, 0x98, FirstMacro))
                         {
+                            MACRO_DATA = FirstMacro;
                             rbMacro.IsChecked = true;
                             unCheck(rbMacro);
                             Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ff7EB4EA"));

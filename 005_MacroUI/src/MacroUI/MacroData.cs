@@ -63,10 +63,10 @@ namespace MacroUI
         }
 
         /// <summary>
-        /// MacroID and MacroItemList are plain fields, which WPF bindings cannot target and whose
-        /// changes raise no notification.
+        /// MacroID is a property so the name's Tag and the delete button's Content can bind to it;
+        /// MacroItemList is a plain field whose changes raise no notification.
         /// </summary>
-        public string MacroID;
+        public string MacroID { get; set; }
 
         public ObservableCollection<MacroItem> MacroItemList;
     }

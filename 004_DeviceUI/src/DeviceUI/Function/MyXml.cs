@@ -18,7 +18,7 @@ namespace DeviceUI.Function
             try
             {
                 string username = Environment.UserName;
-                string productName = "vid_1a81-pid_206f";
+                string productName = XmlConfigInfo.ProductNode;
                 string configPath = $@"{File_Common.Get_StartPathDirectory().Replace(@"\Program Files\", @"\ProgramData\")}\Configs.xml";
                 string newConfigPath = $@"{Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)}\Public Game\GamingUtility\{username}\Temp\DeviceUI\{Path.GetFileNameWithoutExtension(configPath)}_temp.xml";
 
