@@ -305,6 +305,7 @@ namespace UtilityUI
             if (Config_Common.Get_KeyValue("UpdateProgram") == "True")
             {
                 string strMinVer = "";
+                bootCheckVersion.Update_Event -= Chkv_Update_Event;
                 bootCheckVersion.Update_Event += new BootCheckVersion.UpdateEvent(Chkv_Update_Event);
                 GloObject.UpdateInfo = bootCheckVersion.GetUpdateInfo(ref strMinVer);
                 if (!GloObject.UpdateInfo.ContainsKey("No_check_version"))
