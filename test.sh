@@ -10,4 +10,5 @@ if [ ${#need[@]} -gt 0 ]; then
   apt-get update
   DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends "${need[@]}"
 fi
+dotnet build KeyboardUtility.slnx
 xvfb-run -a env MONO_IOMAP=all dotnet test KeyboardUtility.slnx "$@"
