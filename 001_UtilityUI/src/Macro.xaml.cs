@@ -17,6 +17,7 @@ namespace UtilityUI
         public Macro()
         {
             InitializeComponent();
+            Title = txbTitle.Text = MacroUI.Internationalization.FindString("Utility.Main.MacroEdit");
         }
 
         #region 控件事件

@@ -174,6 +174,11 @@ namespace UtilityUI
                     btnRestore.Visibility = Visibility.Visible;
                     btnMax.Visibility = Visibility.Collapsed;
                 }
+                else
+                {
+                    btnRestore.Visibility = Visibility.Collapsed;
+                    btnMax.Visibility = Visibility.Visible;
+                }
             };
             #endregion
             #region 窗口菜单处理

@@ -13,6 +13,7 @@ namespace UtilityUI.UserControls
         public No_CodeUnion_Device_CMC()
         {
             InitializeComponent();
+            txbNoDevice.Text = MacroUI.Internationalization.FindString("Utility.Main.NoneDevice");
         }
     }
 }
