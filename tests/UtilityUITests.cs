@@ -19,7 +19,7 @@ namespace KeyboardUtility.Tests
         /// Serves one fixed notice per request; the update check reaches it through the proxy
         /// setting, which points at this machine.
         /// </summary>
-        private static TcpListener ServeNotice(string strNotice, int iRequests)
+        private static TcpListener ServeNotice(string strNotice, int iRequests, int iBodyDelay = 0)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -35,6 +35,8 @@ namespace KeyboardUtility.Tests
                         byte[] body = Encoding.UTF8.GetBytes(strNotice);
                         byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
                         stream.Write(head, 0, head.Length);
+                        stream.Flush();
+                        Thread.Sleep(iBodyDelay);
                         stream.Write(body, 0, body.Length);
                     }
                 }
@@ -87,6 +89,25 @@ namespace KeyboardUtility.Tests
                 WebRequest.DefaultWebProxy = proxy;
                 listener.Stop();
             }
+
+            // A notice that arrives after its headers is still read, and a one-line notice is
+            // reported as no update instead of ending the process.
+            UtilityUI.GloObject.UpdateInfo["Ignore_Version"] = "0.0.0.0";
+            foreach (var notice in new[] { Tuple.Create("BrabeZa Gaming Utility Version 0.2.7.2\r\nhttp://updates.example/Setup.exe\r\n", 500, VersionStatus.Renewable),
+                Tuple.Create("BrabeZa Gaming Utility Version 0.2.7.2", 0, VersionStatus.Null) })
+            {
+                listener = ServeNotice(notice.Item1, 1, notice.Item2);
+                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+                try
+                {
+                    Assert.Equal(notice.Item3, Check(boot, "0.2.6.37", "http://updates.example/GamingUtility/version.txt"));
+                }
+                finally
+                {
+                    WebRequest.DefaultWebProxy = proxy;
+                    listener.Stop();
+                }
+            }
         }
 
         [Fact]
@@ -102,6 +123,24 @@ namespace KeyboardUtility.Tests
             chkv.CheckNew("1.0.0.0", "http://download.evritra.com/version.txt", true);
             Assert.Equal(VersionStatus.Null, Assert.Single(lstStatus));
             Assert.False(CheckVersion.Update_flag);
+
+            // The settings read at start stay writable for the check date.
+            string strSeed = Path.Combine(System.Windows.Forms.Application.StartupPath, "GalreLinCentralUpdate", "UpdateInfo.json");
+            Directory.CreateDirectory(Path.GetDirectoryName(strSeed));
+            File.WriteAllText(strSeed, "{\"Ignore_Version\":\"1.0.0.0\"}");
+            string strMsg = null;
+            try
+            {
+                UtilityUI.Class.GloObject.UpdateInfo = chkv.GetUpdateInfo(ref strMsg);
+                Assert.Equal("1.0.0.0", UtilityUI.Class.GloObject.UpdateInfo["Ignore_Version"].ToString());
+                chkv.EditLastChecked();
+                Assert.NotNull(JObject.Parse(File.ReadAllText(strMsg))["LastCheckeDate"]);
+            }
+            finally
+            {
+                File.Delete(strMsg);
+                Directory.Delete(Path.GetDirectoryName(strSeed), true);
+            }
         }
 
         [Fact]

@@ -43,9 +43,11 @@ namespace UtilityUI
             {
                 msg = CommonPath.GetFilePath(Application.StartupPath);
 
-                var lines = File.OpenText(msg);
-                var t = new JsonTextReader(lines);
-                JUpdateInfo = (JObject)JObject.ReadFrom(t);
+                using (var lines = File.OpenText(msg))
+                {
+                    var t = new JsonTextReader(lines);
+                    JUpdateInfo = (JObject)JObject.ReadFrom(t);
+                }
             }
             catch (Exception ee)
             {
@@ -97,7 +99,7 @@ namespace UtilityUI
             {
                 GloObject.UpdateInfo["LastCheckeDate"] = DateTime.Now.ToString("yyyy/MM/dd");
                 var result = Newtonsoft.Json.JsonConvert.SerializeObject(GloObject.UpdateInfo, Newtonsoft.Json.Formatting.Indented);
-                System.IO.File.WriteAllText(CommonPath.GetFilePath("UpdateInfo.json"), result);
+                System.IO.File.WriteAllText(CommonPath.GetFilePath(Application.StartupPath), result);
             }
             catch (Exception)
             {
@@ -118,12 +120,14 @@ namespace UtilityUI
                     WebRequest newInfo = WebRequest.Create(new_info_url);
                     try
                     {
-                        using (WebResponse response = newInfo.GetResponse())
+                        // 应答由读取回调关闭，读取完成前不能释放
+                        WebResponse response = newInfo.GetResponse();
+                        Stream newInfoStream = response.GetResponseStream();
+                        byte[] bytes = new byte[1024];
+                        Version cur_v = Version.Parse(current_version);
+                        newInfoStream.BeginRead(bytes, 0, 1024, (ar) =>
                         {
-                            Stream newInfoStream = response.GetResponseStream();
-                            byte[] bytes = new byte[1024];
-                            Version cur_v = Version.Parse(current_version);
-                            newInfoStream.BeginRead(bytes, 0, 1024, (ar) =>
+                            try
                             {
                                 if (ar.IsCompleted)
                                 {
@@ -176,9 +180,17 @@ namespace UtilityUI
                                         }
                                     }
                                 }
-                                return;
-                            }, response);
-                        }
+                            }
+                            catch (Exception)
+                            {
+                                this.Update_Event.Invoke(VersionStatus.Null, false);
+                            }
+                            finally
+                            {
+                                ((WebResponse)ar.AsyncState).Close();
+                            }
+                            return;
+                        }, response);
                     }
                     catch (Exception)
                     {

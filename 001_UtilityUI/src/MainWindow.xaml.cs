@@ -941,12 +941,16 @@ namespace UtilityUI
                     {
                         return;
                     }
-                    UserControl userControl = m_dicDeviceUI.Where(dic => dic.Key == clsDevice.DEVICE_ID).Select(dic => dic.Value).First();
+                    // 设备UI未加载（如工作目录不存在）时也要移除设备
+                    UserControl userControl = m_dicDeviceUI.Where(dic => dic.Key == clsDevice.DEVICE_ID).Select(dic => dic.Value).FirstOrDefault();
                     DeviceList.Remove(clsDevice);
-                    IDeviceAction deviceAction = (IDeviceAction)userControl;
-                    deviceAction.OnDeviceRemoved(clsDevice.DEVICE_WORKSAPCE_PATH);
-                    deviceAction.OnExit();
-                    m_clsDeviceUIFactory.DestroyUIObject(userControl, clsDevice);
+                    if (userControl != null)
+                    {
+                        IDeviceAction deviceAction = (IDeviceAction)userControl;
+                        deviceAction.OnDeviceRemoved(clsDevice.DEVICE_WORKSAPCE_PATH);
+                        deviceAction.OnExit();
+                        m_clsDeviceUIFactory.DestroyUIObject(userControl, clsDevice);
+                    }
                     m_lstDeviceID_Key.Remove(clsDevice.DEVICE_ID);
                     m_dicDeviceUI.Remove(clsDevice.DEVICE_ID);
                     if (lbxDeviceList.Items.Count > 0)

@@ -62,7 +62,10 @@ namespace UtilityUI.Class
             try
             {
                 msg = CommonPath.GetFilePath(System.Windows.Forms.Application.StartupPath);
-                UpdataInfo = (JObject)JToken.ReadFrom(new JsonTextReader(File.OpenText(msg)));
+                using (StreamReader reader = File.OpenText(msg))
+                {
+                    UpdataInfo = (JObject)JToken.ReadFrom(new JsonTextReader(reader));
+                }
             }
             catch (Exception ex)
             {
@@ -123,10 +126,9 @@ namespace UtilityUI.Class
                 GloObject.UpdateInfo["LastCheckeDate"] = DateTime.Now.ToString("yyyy/MM/dd");
 
                 string jsonstring = Newtonsoft.Json.JsonConvert.SerializeObject(GloObject.UpdateInfo, Newtonsoft.Json.Formatting.Indented);
-                // The argument is used only as the seed folder when the per-user file is missing;
-                // otherwise this rewrites the same file GetFilePath returns for any argument. Any
-                // failure is ignored.
-                File.WriteAllText(CommonPath.GetFilePath("UpdateInfo.json"), jsonstring);
+                // The program folder seeds the per-user file when it is missing. Any failure is
+                // ignored.
+                File.WriteAllText(CommonPath.GetFilePath(System.Windows.Forms.Application.StartupPath), jsonstring);
             }
             catch (Exception) { }
            
@@ -153,17 +155,19 @@ namespace UtilityUI.Class
                 try
                 {
                     WebRequest request = WebRequest.Create(new_info_url);
-                    using (WebResponse response = request.GetResponse())
-                    {
-                        var stream = response.GetResponseStream();
-                        byte[] buffer = new byte[1024];
-                        // Parsing happens before the read, so an invalid current_version throws
-                        // here and the outer catch reports it as Null with false.
-                        Version cur_v = Version.Parse(current_version);
+                    // The response is closed by the read callback, once the read has finished.
+                    WebResponse response = request.GetResponse();
+                    var stream = response.GetResponseStream();
+                    byte[] buffer = new byte[1024];
+                    // Parsing happens before the read, so an invalid current_version throws
+                    // here and the outer catch reports it as Null with false.
+                    Version cur_v = Version.Parse(current_version);
 
-                        // A single asynchronous read of up to 1024 bytes, so anything in the
-                        // notice past that first block is not seen.
-                        stream.BeginRead(buffer, 0, 1024, ar =>
+                    // A single asynchronous read of up to 1024 bytes, so anything in the
+                    // notice past that first block is not seen.
+                    stream.BeginRead(buffer, 0, 1024, ar =>
+                    {
+                        try
                         {
                             if (ar.IsCompleted)
                             {
@@ -237,8 +241,19 @@ namespace UtilityUI.Class
 
                                 }
                             }
-                        }, response);
-                    }
+                        }
+                        catch (Exception e)
+                        {
+                            // A notice without a second line or a missing Ignore_Version is
+                            // reported like the errors below.
+                            Update_Event(VersionStatus.Null, false);
+                            Class.CommonPath.WriteLog(e.ToString() + " CheckVersionError");
+                        }
+                        finally
+                        {
+                            ((WebResponse)ar.AsyncState).Close();
+                        }
+                    }, response);
 
                     // This runs once the request and read have been started, not after the
                     // callback finishes, so the check date is stamped even when the notice

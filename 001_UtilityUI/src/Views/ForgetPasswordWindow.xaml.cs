@@ -9,6 +9,7 @@
  */
 using System;
 using System.CodeDom;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using UNI.AppCommon5;
@@ -66,24 +67,24 @@ namespace UtilityUI.Views
             }
         }
 
-        private void btnGetVerifyCode_Click(object sender, RoutedEventArgs e)
+        private async void btnGetVerifyCode_Click(object sender, RoutedEventArgs e)
         {
             try
             {
                 //获取验证码
-                GetVerifyCode();
+                await GetVerifyCode();
             }
             catch (Exception ex)
             {
                 if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True") MessageBox.Show(ex.ToString());
             }
         }
-        private void btnChangePassword_Click(object sender, RoutedEventArgs e)
+        private async void btnChangePassword_Click(object sender, RoutedEventArgs e)
         {
             try
             {
                 //处理修改密码信息
-                ProcessChangePasswordInfo();
+                await ProcessChangePasswordInfo();
             }
             catch (Exception ex)
             {
@@ -212,7 +213,7 @@ namespace UtilityUI.Views
         private ChangePasswordInfo_Request m_requestChangePasswordInfo = new ChangePasswordInfo_Request();  //修改密码请求信息
 
         //获取验证码
-        private async void GetVerifyCode()
+        private async Task GetVerifyCode()
         {
             // Same 11-character check as the sign-in dialog, but it posts to the change-password
             // code path.
@@ -252,7 +253,7 @@ namespace UtilityUI.Views
         }
 
         //处理修改密码信息
-        private async void ProcessChangePasswordInfo()
+        private async Task ProcessChangePasswordInfo()
         {
             //判断手机号码
             if (UserInfoProcess.ReplacePrompt(txtPhoneNumber, "请输入手机号") == string.Empty || txtPhoneNumber.Text.Trim().Length != 11)

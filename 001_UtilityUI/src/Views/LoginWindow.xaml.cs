@@ -9,6 +9,7 @@
 using System;
 using System.CodeDom;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -91,24 +92,24 @@ namespace UtilityUI.Views
                 if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True") MessageBox.Show(ex.ToString());
             }
         }
-        private void btnGetVerifyCode_Click(object sender, RoutedEventArgs e)
+        private async void btnGetVerifyCode_Click(object sender, RoutedEventArgs e)
         {
             try
             {
                 //获取验证码
-                GetVerifyCode();
+                await GetVerifyCode();
             }
             catch (Exception ex)
             {
                 if (Config_Common.Get_KeyValue("TestSwitchFlag") == "True") MessageBox.Show(ex.ToString());
             }
         }
-        private void btnLogin_Click(object sender, RoutedEventArgs e)
+        private async void btnLogin_Click(object sender, RoutedEventArgs e)
         {
             try
             {
                 //处理用户登录信息
-                ProcessUserLoginInfo();
+                await ProcessUserLoginInfo();
             }
             catch (Exception ex)
             {
@@ -307,7 +308,7 @@ namespace UtilityUI.Views
         }
 
         //获取验证码
-        private async void GetVerifyCode()
+        private async Task GetVerifyCode()
         {
             // Built fresh per click; only the shared SMS login request keeps its values
             // afterwards.
@@ -350,7 +351,7 @@ namespace UtilityUI.Views
         }
 
         //处理用户登录信息
-        private async void ProcessUserLoginInfo()
+        private async Task ProcessUserLoginInfo()
         {
             //获取用户登录请求信息
             if (UserInfoProcess.ReplacePrompt(txtPhoneNumber, "请输入手机号") == string.Empty || txtPhoneNumber.Text.Trim().Length != 11)
