@@ -35,10 +35,10 @@ namespace KeyboardUtility.Tests
         }
 
         [Fact]
-        public void SendMsgReachesSubscriberAndNeedsOne()
+        public void SendMsgReachesSubscriberOrNoOne()
         {
             Broadcast broadcast = new Broadcast();
-            Assert.Throws<NullReferenceException>(() => broadcast.SendMsg(Msg_Type.Save, "x"));
+            broadcast.SendMsg(Msg_Type.Save, "x");
 
             Msg_Type received = Msg_Type.Loaded;
             object payload = null;

@@ -20,9 +20,8 @@ namespace DeviceUILibrary
 
         public void SendMsg(Msg_Type type, object objJson)
         {
-            // Requires at least one subscriber: with none, the event is null and Invoke throws
-            // NullReferenceException.
-            Broadcast_Event.Invoke(type, objJson);
+            // With no subscriber the message goes to no one.
+            Broadcast_Event?.Invoke(type, objJson);
         }
 
         #endregion

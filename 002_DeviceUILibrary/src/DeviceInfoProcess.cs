@@ -238,7 +238,7 @@ namespace DeviceUILibrary
                     }
                     else
                     {
-                        strTemp = "USBexe=" + strFWversion.Trim() + "; ";
+                        strTemp = "USBexe=" + strUSBexe.Trim() + "; ";
                         strDeviceInfo_Result += strTemp;
                     }
 
@@ -250,7 +250,7 @@ namespace DeviceUILibrary
                     }
                     else
                     {
-                        strTemp = "OTAexe=" + strFWversion.Trim() + "; ";
+                        strTemp = "OTAexe=" + strOTAexe.Trim() + "; ";
                         strDeviceInfo_Result += strTemp;
                     }
 
@@ -262,7 +262,7 @@ namespace DeviceUILibrary
                     }
                     else
                     {
-                        strTemp = "BLEexe=" + strFWversion.Trim() + "; ";
+                        strTemp = "BLEexe=" + strBLEexe.Trim() + "; ";
                         strDeviceInfo_Result += strTemp;
                     }
                 }
