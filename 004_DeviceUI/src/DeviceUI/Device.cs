@@ -840,7 +840,7 @@ namespace DeviceUI
 
                 var deviceName = mDeviceCLS.DEVICE_NAME;
                 var device_path = mDeviceCLS.DEVICE_ID.Replace("\0", "");
-                bool connectType = false;
+                bool connectType = mDeviceCLS.ConnectModel == Enum_ConnectModel.Direct.ToString();
                 if (deviceName.Contains(" "))
                 {
                     deviceName = "\"" + deviceName + "\"";
@@ -1635,7 +1635,7 @@ namespace DeviceUI
         {
             mPROFILE_TYPE.LightInfo.cbLightSpeed = lv;
             btnSpeed.Tag = lv;
-            if (radiosBrightness.Count > 0)
+            if (radiosSpeed.Count > 0)
             {
 
                 foreach (var ck in radiosSpeed)

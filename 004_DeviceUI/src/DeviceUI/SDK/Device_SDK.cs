@@ -452,8 +452,7 @@ namespace DeviceUI.SDK
         public static bool SetKeyFunction(string devid, byte KEY_ADDRESS, byte cbFunctionIndex)
         {
             var data = StructToBytes(new BUTTON_FUNCTION_DATA());
-            DeviceApi_SetKeyFunction(new StringBuilder(devid), KEYBOARD_LAYER_LEVEL_NORMAL, KEY_ADDRESS, cbFunctionIndex, data, data.Length);
-            return true;
+            return DeviceApi_SetKeyFunction(new StringBuilder(devid), KEYBOARD_LAYER_LEVEL_NORMAL, KEY_ADDRESS, cbFunctionIndex, data, data.Length);
         }
         /// <summary>
         /// 设置宏
@@ -461,8 +460,7 @@ namespace DeviceUI.SDK
         public static bool SetMacro(string devid, byte KEY_ADDRESS,byte cbFunctionIndex,MACRO_DATA_EX Macro)
         {            
             var data = StructToBytes(Macro);
-            DeviceApi_SetKeyFunction(new StringBuilder(devid), KEYBOARD_LAYER_LEVEL_NORMAL, KEY_ADDRESS, cbFunctionIndex, data, data.Length);
-            return true;
+            return DeviceApi_SetKeyFunction(new StringBuilder(devid), KEYBOARD_LAYER_LEVEL_NORMAL, KEY_ADDRESS, cbFunctionIndex, data, data.Length);
         }
 
         /// <summary>
@@ -519,9 +517,9 @@ namespace DeviceUI.SDK
         /// </summary>
         public static string GetCurrentProfile(string DEVID)
         {
-            var NAME = new StringBuilder();
             byte lenth = 32;
-            DeviceApi_GetCurrentProfile(new StringBuilder(DEVID), new byte[] { }, NAME, lenth);
+            var NAME = new StringBuilder(lenth);
+            DeviceApi_GetCurrentProfile(new StringBuilder(DEVID), new byte[4], NAME, lenth);
             return NAME.ToString();
         }
 

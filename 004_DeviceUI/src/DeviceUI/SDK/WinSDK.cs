@@ -48,7 +48,7 @@ namespace DeviceUI.SDK
         {
             IntPtr hDC = WinSDK.GetDC(GetDesktopWindow());
             int Physicalheight = WinSDK.GetDeviceCaps(hDC, WinSDK.DESKTOPHORZRES);
-            WinSDK.ReleaseDC(IntPtr.Zero, hDC);
+            WinSDK.ReleaseDC(GetDesktopWindow(), hDC);
 
             float ScreenScalingFactor = (float)Physicalheight / (float)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
 

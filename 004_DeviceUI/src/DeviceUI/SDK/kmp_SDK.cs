@@ -209,19 +209,15 @@ namespace DeviceUI.SDK
             IntPtr structPtr = Marshal.AllocHGlobal(Marshal.SizeOf(structObj));
             try
             {
-                //struct to intptr
+                //struct to intptr, the caller releases it with Marshal.FreeHGlobal
                 Marshal.StructureToPtr(structObj, structPtr, false);
                 return structPtr;
             }
             catch (Exception)
             {
-
-                return IntPtr.Zero;
-            }
-            finally
-            {
                 //release memory
                 Marshal.FreeHGlobal(structPtr);
+                return IntPtr.Zero;
             }
         }
         #endregion
