@@ -1237,7 +1237,7 @@ namespace DeviceUI
             if (ck2.IsChecked == true)
                 MACRO_DATA.MacroData.Data.cbFlag = (byte)255;
             if (ckRunCoun.IsChecked == true)
-                MACRO_DATA.MacroData.Data.cbFlag = Convert.ToByte(labRunCount.Text);
+                MACRO_DATA.MacroData.Data.cbFlag = (byte)Math.Min(Convert.ToInt32(labRunCount.Text), 0xFD);
 
             byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return (object)v == Applybtn; }));
             if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, CheckKeyIndex, 0x98, MACRO_DATA))

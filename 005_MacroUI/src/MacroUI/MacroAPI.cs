@@ -21,7 +21,7 @@ namespace MacroUI
         public static extern void MacroApi_Export2([MarshalAs(UnmanagedType.LPWStr)] StringBuilder _lpszDonglePath, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder _lpszMacroID, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder _lpszMacroFilePath);
 
         [DllImport("MacroApi.dll")]
-        public static extern bool MacroApi_Import([MarshalAs(UnmanagedType.LPWStr)] StringBuilder _lpszMacroFilePath, MACRO_DATA_EX mACRO_DATA);
+        public static extern bool MacroApi_Import([MarshalAs(UnmanagedType.LPWStr)] StringBuilder _lpszMacroFilePath, ref MACRO_DATA_EX mACRO_DATA);
 
         /// <summary>
         /// The structure is passed by reference so the native code can write the macro into it; the

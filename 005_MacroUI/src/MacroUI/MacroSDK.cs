@@ -34,7 +34,7 @@ namespace MacroUI
                     macroData.Name = MacroHelp.GetStrID(dataEx.MacroData.Head.chName);
                     macroData.MacroID = MacroHelp.GetStrID(dataEx.Head.szMacroID);
                     // MacroID must be numeric text within the Int16 range. "12" gives ID 12, while
-                    // "abc" or "40000" throws, and the empty catch then returns only the macros
+                    // "abc" or "40000" throws, and the catch reports it and returns only the macros
                     // read before that point.
                     macroData.ID = Convert.ToInt16(macroData.MacroID);
                     listMacroData.Add(macroData);
@@ -42,6 +42,7 @@ namespace MacroUI
             }
             catch (Exception)
             {
+                System.Windows.MessageBox.Show("macroID 转换出错");
             }
             return listMacroData;
         }
