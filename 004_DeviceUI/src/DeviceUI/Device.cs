@@ -1096,8 +1096,10 @@ namespace DeviceUI
                             (byte)keyIndex, this.mPROFILE_TYPE.KeyTable[keyIndex].cbFunctionIndex);
                         this.ShowMacroList(MACRO_DATA);
                     }
-                    catch (Exception)
-                    { }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message);
+                    }
                 }
                 else
                 {
