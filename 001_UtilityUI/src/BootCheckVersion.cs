@@ -43,10 +43,10 @@ namespace UtilityUI
             {
                 msg = CommonPath.GetFilePath(Application.StartupPath);
 
-                using (var lines = File.OpenText(msg))
+                using (var reader = File.OpenText(msg))
                 {
-                    var t = new JsonTextReader(lines);
-                    JUpdateInfo = (JObject)JObject.ReadFrom(t);
+                    var jsonReader = new JsonTextReader(reader);
+                    JUpdateInfo = (JObject)JObject.ReadFrom(jsonReader);
                 }
             }
             catch (Exception ee)
@@ -131,16 +131,16 @@ namespace UtilityUI
                             {
                                 if (ar.IsCompleted)
                                 {
-                                    int length = (int)newInfoStream.EndRead(ar);
+                                    int length = newInfoStream.EndRead(ar);
                                     String txt = Encoding.UTF8.GetString(bytes, 0, length);
                                     Regex reg = new Regex(@"BrabeZa Gaming Utility Version (\d+).(\d+).(\d+).(\d+)", RegexOptions.Compiled | RegexOptions.IgnoreCase);
                                     MatchCollection mts = reg.Matches(txt);
                                     Downloadurl = txt.Split('\n')[1].TrimEnd('\r');
                                     Filename = Path.GetFileName(Downloadurl);
                                     this.EditLastChecked();
-                                    foreach (Match math_20 in mts)
+                                    foreach (Match match in mts)
                                     {
-                                        GroupCollection grp = math_20.Groups;
+                                        GroupCollection grp = match.Groups;
                                         String major_str = grp[1].Value;
                                         String minor_str = grp[2].Value;
                                         String svn_str = grp[3].Value;
@@ -208,9 +208,9 @@ namespace UtilityUI
         {
             Regex reg = new Regex(@"BrabeZa Gaming Utility Version (\d+).(\d+).(\d+).(\d+)", RegexOptions.Compiled | RegexOptions.IgnoreCase);
             MatchCollection mts = reg.Matches(str);
-            foreach (Match math_20 in mts)
+            foreach (Match match in mts)
             {
-                GroupCollection grp = math_20.Groups;
+                GroupCollection grp = match.Groups;
                 string major_str = grp[1].Value;
                 string minor_str = grp[2].Value;
                 string svn_str = grp[3].Value;

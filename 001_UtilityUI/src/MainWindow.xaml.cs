@@ -614,17 +614,17 @@ namespace UtilityUI
                         INI_Common.Write_Item("TestDongle", "wParam", " " + wParam.ToString(), gs_strIniPath);
                         INI_Common.Write_Item("TestDongle", "lParam", " " + lParam.ToString(), gs_strIniPath);
                         INI_Common.Write_Item("TestDongle", "DongleFlag", "false", gs_strIniPath);
-                        msg = 0x004A;
+                        msg = WM_COPYDATA;
                     }
                     if (m_iTestFlag <= 16)
                     {
-                        msg = 0x004A;
+                        msg = WM_COPYDATA;
                     }
                     else if (m_iTestFlag > 16)
                     {
                         if (System.Convert.ToBoolean(INI_Common.Read_KeyValue("TestDongle", "DongleFlag", "false", gs_strIniPath)) == true)
                         {
-                            msg = 0x004A;
+                            msg = WM_COPYDATA;
                         }
                         else
                         {
@@ -657,8 +657,8 @@ namespace UtilityUI
                         {
                             LogManager.LogCrux("DeviceCrux", "实际处理_步骤2 DeviceInfo" + "\n");
                             m_stuCopyData = (COPYDATASTRUCT)Marshal.PtrToStructure(lParam, typeof(COPYDATASTRUCT));
-                            if ((int)(IntPtr)m_stuCopyData.dwData == 0 ||
-                                (int)(IntPtr)m_stuCopyData.dwData == 1)
+                            if ((int)m_stuCopyData.dwData == 0 ||
+                                (int)m_stuCopyData.dwData == 1)
                             {
                                 var dwSize = Marshal.SizeOf(m_stuCopyData) * 2;
                                 var cbSize = dwSize + m_stuCopyData.cbData;
@@ -669,7 +669,7 @@ namespace UtilityUI
                                 //首字符为 type
                                 strFirstInfo = Encoding.Unicode.GetString(byData.Skip(dwSize).Take(cbSize - dwSize).ToArray());
                             }
-                            else if ((int)(IntPtr)m_stuCopyData.dwData == 2)
+                            else if ((int)m_stuCopyData.dwData == 2)
                             {
                                 if (Config_Common.Get_KeyValue("TestDeviceUIFlag") == "True")
                                 {
@@ -706,7 +706,7 @@ namespace UtilityUI
                         }
 
                         //处理设备基础信息
-                        StrFirstInfo = DeviceInfoProcess.GetDeviceConfigInfo(StrFirstInfo, m_strStartPath, "Configs.xml", (int)(IntPtr)m_stuCopyData.dwData, m_lstDeviceID_Key);
+                        StrFirstInfo = DeviceInfoProcess.GetDeviceConfigInfo(StrFirstInfo, m_strStartPath, "Configs.xml", (int)m_stuCopyData.dwData, m_lstDeviceID_Key);
                         //发送设备基础信息
                         Refresh_devices(StrFirstInfo);
                         break;
@@ -812,15 +812,15 @@ namespace UtilityUI
         /// </summary>
         private void GetDeviceEnum()
         {
-            int A1 = new System.Windows.Interop.WindowInteropHelper(this).Handle.ToInt32();
+            int intHwnd = new System.Windows.Interop.WindowInteropHelper(this).Handle.ToInt32();
             int uMsg = RegisterWindowMessage("{D0D11D16-5AE9-4E4F-B777-BA7A4CA2F15C}");
-            IntPtr HWND_WParam = new IntPtr(0);
-            HWND_WParam = FindWindow("{B18F719F-CC09-4562-8C1F-7644ACC5BE51}", null);
-            if (HWND_WParam == IntPtr.Zero)
+            IntPtr hwndDaemon = new IntPtr(0);
+            hwndDaemon = FindWindow("{B18F719F-CC09-4562-8C1F-7644ACC5BE51}", null);
+            if (hwndDaemon == IntPtr.Zero)
             {
                 return;
             }
-            PostMessage(HWND_WParam, uMsg, A1, 0);//超级Dongle Daemon 改第3参数
+            PostMessage(hwndDaemon, uMsg, intHwnd, 0);//超级Dongle Daemon 改第3参数
         }
         /// <summary>
         /// 加载设备列表
@@ -1076,7 +1076,7 @@ namespace UtilityUI
                         Assembly assembly = Assembly.LoadFile(filepath + @"\" + fileName);
                         Type type = assembly.GetType(nameSpace + "." + typeName);
                         object obj = assembly.CreateInstance(nameSpace + "." + typeName);
-                        IDeviceAction ra = (IDeviceAction)obj;
+                        IDeviceAction deviceAction = (IDeviceAction)obj;
                         UserControl uc = (UserControl)m_clsDeviceUIFactory.CreateUIObject(obj);
                         if (!m_dicDeviceUI.Keys.Contains(clsDevice.DEVICE_ID.ToString()))
                         {
@@ -1089,14 +1089,14 @@ namespace UtilityUI
                         {
                             ((IDeviceAction)m_lstBeforeShowDeviceUI[0]).OnShow(false, "隐藏设备UI");
                         }
-                        ra.OnInitialize(jobj, "DarkTheme", "zh-Hans");
+                        deviceAction.OnInitialize(jobj, "DarkTheme", "zh-Hans");
                         //加载相应设备UI界面
                         ctrlContent.Content = m_dicDeviceUI.Where(dic => dic.Key == clsDevice.DEVICE_ID).Select(dic => dic.Value).First();
                         m_lstBeforeShowDeviceUI.Clear();
                         m_lstBeforeShowDeviceUI.Add(uc);
 
-                        ra.OnDeviceArrival(clsDevice.DEVICE_WORKSAPCE_PATH);//设备插入调用
-                        nifaDeviceAction = ra;
+                        deviceAction.OnDeviceArrival(clsDevice.DEVICE_WORKSAPCE_PATH);//设备插入调用
+                        nifaDeviceAction = deviceAction;
                     }));
                 }
             }
@@ -1178,15 +1178,15 @@ namespace UtilityUI
         {
             try
             {
-                int A1 = new System.Windows.Interop.WindowInteropHelper(this).Handle.ToInt32();
+                int intHwnd = new System.Windows.Interop.WindowInteropHelper(this).Handle.ToInt32();
                 int uMsg = RegisterWindowMessage("{10CE2DA8-24DF-44E4-ABD0-26761DD9204E}");
-                IntPtr HWND_WParam = new IntPtr(0);
-                HWND_WParam = FindWindow("{D9E23AC1-E25C-4509-9869-1CEC7FEB7D00}", null);
-                if (HWND_WParam == IntPtr.Zero)
+                IntPtr hwndDaemon = new IntPtr(0);
+                hwndDaemon = FindWindow("{D9E23AC1-E25C-4509-9869-1CEC7FEB7D00}", null);
+                if (hwndDaemon == IntPtr.Zero)
                 {
                     return;
                 }
-                PostMessage(HWND_WParam, uMsg, A1, 0);//客户自动升级（超级Dongle Daemon 改第3参数）
+                PostMessage(hwndDaemon, uMsg, intHwnd, 0);//客户自动升级（超级Dongle Daemon 改第3参数）
             }
             catch (Exception)
             {
@@ -1203,7 +1203,7 @@ namespace UtilityUI
 
         public const int WM_GETTEXT = 0xD;  //判断窗口是否为空，一般用于外壳函数
         public const int WM_SETTEXT = 0xC;  //向窗口写入
-        public const int WM_SIZEING = 532;   //触发窗体大小改变
+        public const int WM_SIZING = 532;   //触发窗体大小改变
         public const int WM_COPYDATA = 0x004A; //此消息用于在进程之间传递数据 
         public const int WM_LBUTTONDBLCLK = 0x203;//用于双击
 

@@ -1,9 +1,0 @@
-/*
- * Declares an empty class, Bitmap, with no members or behaviour.
- */
-namespace DeviceUI
-{
-    public class Bitmap
-    {
-    }
-}
