@@ -102,8 +102,8 @@ namespace DeviceUILibrary
                 {
                     string strData = string.Empty;
                     string strDataAnd = string.Empty;
-                    FileStream file7 = new FileStream(strConfigPathTemp, FileMode.OpenOrCreate);
-                    StreamReader stream = new StreamReader(file7, System.Text.Encoding.UTF8);
+                    FileStream fileStream = new FileStream(strConfigPathTemp, FileMode.OpenOrCreate);
+                    StreamReader stream = new StreamReader(fileStream, System.Text.Encoding.UTF8);
                     // Every &amp; entity and every bare & become '-'. An id stored as
                     // vid_1234&amp;pid_5678 therefore reads as vid_1234-pid_5678, and the id check
                     // below turns '-' back into '&'. A bare & would otherwise make
@@ -115,7 +115,7 @@ namespace DeviceUILibrary
                     strDataAnd = strDataAnd.Replace("2_4G", "A2_4G");
 
                     stream.Close();
-                    file7.Close();
+                    fileStream.Close();
                     // The reader is closed first because it holds the same file open; the
                     // rewritten text then replaces the temp copy before it is parsed.
                     StreamWriter sw = new StreamWriter(strConfigPathTemp, false);
@@ -183,7 +183,7 @@ namespace DeviceUILibrary
 
                 string strPath = root.SelectSingleNode(XmlConfigInfo.ProductNode + "/sw/path").InnerText;
                 string strUI = root.SelectSingleNode(XmlConfigInfo.ProductNode + "/sw/ui").InnerText;
-                string IconImgX = root.SelectSingleNode(XmlConfigInfo.ProductNode + "/sw/icon").InnerText;
+                string strIcon = root.SelectSingleNode(XmlConfigInfo.ProductNode + "/sw/icon").InnerText;
                 string strDaemon = root.SelectSingleNode(XmlConfigInfo.ProductNode + "/sw/daemon").InnerText;
 
                 strTemp = "DEVICE_NAME=" + strName.Trim() + "; ";
@@ -202,7 +202,7 @@ namespace DeviceUILibrary
                 strTemp = "DEVICE_UI=" + strUI.Trim() + "; ";
                 strDeviceInfo_Result += strTemp;
 
-                strTemp = "DEVICE_ICON=" + IconImgX.Trim() + "; ";
+                strTemp = "DEVICE_ICON=" + strIcon.Trim() + "; ";
                 strDeviceInfo_Result += strTemp;
 
                 strTemp = "DEVICE_DAEMON=" + strDaemon.Trim() + "; ";

@@ -70,51 +70,51 @@ namespace Process7z
 
         private void ProcessDevice7z()
         {
-            string strImageList;
+            string strStartPath;
             string strSystemDriveName;
 
             // Holds a drive name such as "C:" with no trailing backslash, which is why every path
             // built below starts with a backslash.
             strSystemDriveName = Environment.GetEnvironmentVariable(@"systemdrive");
-            strImageList = UNI.AppCommon5.File_Common.Get_StartPathDirectory();
+            strStartPath = UNI.AppCommon5.File_Common.Get_StartPathDirectory();
 
             // Set before the first SevenZipExtractor is created, because the extractor loads the
             // native library from this path.
             SevenZip.SevenZipBase.SetLibraryPath(@"7z64.dll");
 
-            List<string> listfilename = UNI.AppCommon5.File_Common.Get_FullFiles(strSystemDriveName + @"\ProgramData\Evririo\Evririo Magnetic keyboard" + @"\Device7z");
+            List<string> listfilename = UNI.AppCommon5.File_Common.Get_FullFiles(strSystemDriveName + c_strProgramDataInfinityPath + @"\Device7z");
 
             foreach (string strFullPath in listfilename)
             {
                 // Each check is an exact, case-sensitive match against the full listed path.
-                if (strFullPath == strSystemDriveName + @"\ProgramData\Evririo\Evririo Magnetic keyboard" + @"\Device7z" + @"\7z.dll")
+                if (strFullPath == strSystemDriveName + c_strProgramDataInfinityPath + @"\Device7z" + @"\7z.dll")
                 {
                     continue;
                 }
-                else if (strFullPath == strSystemDriveName + @"\ProgramData\Evririo\Evririo Magnetic keyboard" + @"\Device7z" + @"\7z.exe")
+                else if (strFullPath == strSystemDriveName + c_strProgramDataInfinityPath + @"\Device7z" + @"\7z.exe")
                 {
                     continue;
                 }
-                else if (strFullPath == strSystemDriveName + @"\ProgramData\Evririo\Evririo Magnetic keyboard" + @"\Device7z" + @"\Process7z.bat")
+                else if (strFullPath == strSystemDriveName + c_strProgramDataInfinityPath + @"\Device7z" + @"\Process7z.bat")
                 {
                     continue;
                 }
-                else if (strFullPath == strSystemDriveName + @"\ProgramData\Evririo\Evririo Magnetic keyboard" + @"\Device7z" + @"\Configs.xml")
+                else if (strFullPath == strSystemDriveName + c_strProgramDataInfinityPath + @"\Device7z" + @"\Configs.xml")
                 {
                     // Overwrites any existing Configs.xml one level up; this file is never opened
                     // as an archive.
-                    UNI.AppCommon5.File_Common.Copy_File(strSystemDriveName + @"\ProgramData\Evririo\Evririo Magnetic keyboard" + @"\Device7z" + @"\Configs.xml",
-                        strSystemDriveName + @"\ProgramData\Evririo\Evririo Magnetic keyboard" + @"\Configs.xml", true);
+                    UNI.AppCommon5.File_Common.Copy_File(strSystemDriveName + c_strProgramDataInfinityPath + @"\Device7z" + @"\Configs.xml",
+                        strSystemDriveName + c_strProgramDataInfinityPath + @"\Configs.xml", true);
                     continue;
                 }
 
-                using (SevenZip.SevenZipExtractor w_n7zCompressor = new SevenZip.SevenZipExtractor(strFullPath))
+                using (SevenZip.SevenZipExtractor w_n7zExtractor = new SevenZip.SevenZipExtractor(strFullPath))
                 {
                     // Each call extracts one entry, found by its archive index, into the same
                     // target folder that all archives share.
-                    for (int i = 0; i < w_n7zCompressor.ArchiveFileData.Count; i++)
+                    for (int i = 0; i < w_n7zExtractor.ArchiveFileData.Count; i++)
                     {
-                        w_n7zCompressor.ExtractFiles(strSystemDriveName + c_strProgramDataInfinityPath, w_n7zCompressor.ArchiveFileData[i].Index);
+                        w_n7zExtractor.ExtractFiles(strSystemDriveName + c_strProgramDataInfinityPath, w_n7zExtractor.ArchiveFileData[i].Index);
                     }
                 }
             }
