@@ -45,7 +45,7 @@ namespace DeviceUI
         public bool KeyHandled;
         private double Conver_Value = 10;
         private const int WM_COPYDATA = 0x4A;
-        public System.Drawing.Bitmap Map;
+        public Bitmap Map;
         private Device_SDK.PROFILE_TYPE mPROFILE_TYPE;
         private MacroSDK macroSDK;
         private List<MacroAPI.MACRO_DATA_EX> _DATA_Exes;
@@ -170,7 +170,7 @@ namespace DeviceUI
                         unCheck(s as RadioButton);
                         if ((s as RadioButton).IsChecked == true)
                         {
-                            byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return (object)v == Applybtn; }));
+                            byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return v == Applybtn; }));
                             int CheckVal = Convert.ToInt16(Applybtn.Tag);
                             if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, CheckKeyIndex, Convert.ToByte(CheckVal)))
                             {
@@ -208,7 +208,7 @@ namespace DeviceUI
                                     {
                                         unCheck(s as RadioButton);
 
-                                        byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return (object)v == Applybtn; }));
+                                        byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return v == Applybtn; }));
                                         byte CheckVal = Convert.ToByte((s as RadioButton).Tag.ToString());
                                         if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, CheckKeyIndex, CheckVal))
                                         {
@@ -242,7 +242,7 @@ namespace DeviceUI
                             {
                                 unCheck(s as RadioButton);
 
-                                byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return (object)v == Applybtn; }));
+                                byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return v == Applybtn; }));
                                 byte CheckVal = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
                                 if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, CheckKeyIndex, CheckVal))
                                 {
@@ -273,7 +273,7 @@ namespace DeviceUI
                             {
                                 unCheck(s as RadioButton);
 
-                                byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => { return (object)v == Applybtn; }));
+                                byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex(v => { return v == Applybtn; }));
                                 byte CheckVal = Convert.ToByte((s as RadioButton).Tag.ToString(), 16);
                                 if (Device_SDK.SetKeyFunction(mDeviceCLS.DEVICE_ID, CheckKeyIndex, CheckVal))
                                 {
@@ -318,7 +318,7 @@ namespace DeviceUI
                                 if (ckSetting.IsChecked == true)
                                 {
                                     (s as CheckBox).IsChecked = true;
-                                    var idx = KeySettingList.FindIndex((CheckBox v) => { return (object)v == (s as CheckBox); });
+                                    var idx = KeySettingList.FindIndex((CheckBox v) => { return v == (s as CheckBox); });
                                     var info = GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, Convert.ToByte(idx));
                                     cbBreakDistance.Value = info.Data.cbBreakDistance / Conver_Value;
                                     cbMakeDistance.Value = info.Data.cbMakeDistance / Conver_Value;
@@ -338,7 +338,7 @@ namespace DeviceUI
                                 else
                                 {
                                     (s as CheckBox).IsChecked = true;
-                                    var idx = KeySettingList.FindIndex((CheckBox v) => { return (object)v == (s as CheckBox); });
+                                    var idx = KeySettingList.FindIndex((CheckBox v) => { return v == (s as CheckBox); });
                                     var info = GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, Convert.ToByte(idx));
                                     cbBreakDistance.Value = info.Data.cbBreakDistance / Conver_Value;
                                     cbMakeDistance.Value = info.Data.cbMakeDistance / Conver_Value;
@@ -355,7 +355,7 @@ namespace DeviceUI
                                     ckSetting.IsChecked = true;
                                     (s as CheckBox).IsChecked = true;
 
-                                    var idx = KeySettingList.FindIndex((CheckBox v) => { return (object)v == (s as CheckBox); });
+                                    var idx = KeySettingList.FindIndex((CheckBox v) => { return v == (s as CheckBox); });
                                     var info = GetKEY_RAPID_TRIGGER_INFO(mDeviceCLS.DEVICE_ID, Convert.ToByte(idx));
                                     cbBreakDistance.Value = info.Data.cbBreakDistance / Conver_Value;
                                     cbMakeDistance.Value = info.Data.cbMakeDistance / Conver_Value;
@@ -466,7 +466,7 @@ namespace DeviceUI
         {
             foreach (RadioButton p in radiosAll)
             {
-                if ((object)p != radio)
+                if (p != radio)
                 {
                     p.IsChecked = false;
                 }
@@ -717,7 +717,7 @@ namespace DeviceUI
                         this.comLightEff.ScrollIntoView(this.comLightEff.SelectedItem);
                         break;
                     case 0x95:
-                        this.setttingColorGrid(byteData[3]);
+                        this.settingColorGrid(byteData[3]);
                         break;
                     case 0x96:
                         this.settingLightBrightness(byteData[3]);
@@ -729,7 +729,7 @@ namespace DeviceUI
             }));
         }
 
-        public void setttingColorGrid(int index)
+        public void settingColorGrid(int index)
         {
             LabelsList[index].IsChecked = true;
         }
@@ -1056,7 +1056,7 @@ namespace DeviceUI
             }
             this.LabelsList.ToList().Find(v => v.Tag.ToString() == this.mPROFILE_TYPE.LightInfo.cbCurrentledColorIndexe.ToString()).IsChecked = true;
 
-            comLightEff.SelectedIndex = (int)mPROFILE_TYPE.LightInfo.cbLightEffect;
+            comLightEff.SelectedIndex = mPROFILE_TYPE.LightInfo.cbLightEffect;
             settingLightBrightness(this.mPROFILE_TYPE.LightInfo.cbLightBrightness);
             settingLightSpeed(this.mPROFILE_TYPE.LightInfo.cbLightSpeed);
         }
@@ -1083,7 +1083,7 @@ namespace DeviceUI
         private void RadioButton_Click(object sender, RoutedEventArgs e)
         {
             Applybtn = sender as RadioButton;
-            byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return (object)v == Applybtn; }));
+            byte keyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return v == Applybtn; }));
 
             if (mPROFILE_TYPE.KeyTable[keyIndex].cbFunctionIndex != Convert.ToByte(KeyFunctionList[keyIndex].Tag))
             {
@@ -1093,7 +1093,7 @@ namespace DeviceUI
                     {
                         this.list_Functon.SelectedIndex = 1;
                         MACRO_DATA = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID,
-                            (byte)keyIndex, this.mPROFILE_TYPE.KeyTable[keyIndex].cbFunctionIndex);
+                            keyIndex, this.mPROFILE_TYPE.KeyTable[keyIndex].cbFunctionIndex);
                         this.ShowMacroList(MACRO_DATA);
                     }
                     catch (Exception ex)
@@ -1235,13 +1235,13 @@ namespace DeviceUI
         private void btnStartMacro_Click(object sender, RoutedEventArgs e)
         {
             if (ck1.IsChecked == true)
-                MACRO_DATA.MacroData.Data.cbFlag = (byte)254;
+                MACRO_DATA.MacroData.Data.cbFlag = 254;
             if (ck2.IsChecked == true)
-                MACRO_DATA.MacroData.Data.cbFlag = (byte)255;
+                MACRO_DATA.MacroData.Data.cbFlag = 255;
             if (ckRunCoun.IsChecked == true)
                 MACRO_DATA.MacroData.Data.cbFlag = (byte)Math.Min(Convert.ToInt32(labRunCount.Text), 0xFD);
 
-            byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return (object)v == Applybtn; }));
+            byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return v == Applybtn; }));
             if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, CheckKeyIndex, 0x98, MACRO_DATA))
             {
                 Applybtn.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ff7EB4EA"));
@@ -1288,7 +1288,7 @@ namespace DeviceUI
                 InitMacro();
                 Application.Current.MainWindow.DpiChanged += MainWindow_DpiChanged;
                 var bs = (BitmapSource)ii.Source;
-                System.Drawing.Bitmap bp = new System.Drawing.Bitmap(bs.PixelWidth, bs.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+                Bitmap bp = new Bitmap(bs.PixelWidth, bs.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
                 System.Drawing.Imaging.BitmapData bd = bp.LockBits(new Rectangle(System.Drawing.Point.Empty, bp.Size),
                     System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
                 bs.CopyPixels(Int32Rect.Empty, bd.Scan0, bd.Height * bd.Stride, bd.Stride);
@@ -1452,7 +1452,7 @@ namespace DeviceUI
 
         private void btnallnocheck_Click(object sender, RoutedEventArgs e)
         {
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, (byte)3))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 3))
             {
                 Thread.Sleep(500);
                 SwitchProfile();
@@ -1475,14 +1475,14 @@ namespace DeviceUI
                         {
                             Table[i].Data.cbMakeDistance = (byte)(cbMakeDistance.Value * Conver_Value);
                             Table[i].Data.cbBreakDistance = (byte)(cbBreakDistance.Value * Conver_Value);
-                            Table[i].cbIndex = (byte)KeySettingList.FindIndex(v => (object)v == tempList[i]);
+                            Table[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
                         }
                         if (Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, Table, (byte)tempList.Count))
                         {
                             foreach (CheckBox checkBox in tempList)
                             {
                                 checkBox.Tag = cbMakeDistance.Value.ToString();
-                                var index = (byte)KeySettingList.FindIndex(v => (object)v == checkBox);
+                                var index = (byte)KeySettingList.FindIndex(v => v == checkBox);
                                 mPROFILE_TYPE.RapidTriggerTable[index].cbMakeDistance = (byte)(cbMakeDistance.Value * Conver_Value);
                             }
                         }
@@ -1519,14 +1519,14 @@ namespace DeviceUI
                         {
                             Table[i].Data.cbMakeDistance = (byte)(cbMakeDistance.Value * Conver_Value);
                             Table[i].Data.cbBreakDistance = (byte)(cbBreakDistance.Value * Conver_Value);
-                            Table[i].cbIndex = (byte)KeySettingList.FindIndex(v => (object)v == tempList[i]);
+                            Table[i].cbIndex = (byte)KeySettingList.FindIndex(v => v == tempList[i]);
                         }
                         if (Device_SDK.SetTRIGGER_TRANSLATE(mDeviceCLS.DEVICE_ID, Table, (byte)tempList.Count))
                         {
                             foreach (CheckBox checkBox in tempList)
                             {
                                 checkBox.Tag = cbBreakDistance.Value.ToString();
-                                var index = (byte)KeySettingList.FindIndex(v => (object)v == checkBox);
+                                var index = (byte)KeySettingList.FindIndex(v => v == checkBox);
                                 mPROFILE_TYPE.RapidTriggerTable[index].cbBreakDistance = (byte)(cbBreakDistance.Value * Conver_Value);
                             }
                         }
@@ -1665,7 +1665,7 @@ namespace DeviceUI
                     if (obj is CheckBox)
                     {
                         var ck = obj as CheckBox;
-                        ck.Click += new RoutedEventHandler(RadioButton_Click2);
+                        ck.Click += new RoutedEventHandler(SpeedCheckBox_Click);
                         radiosSpeed.Add(ck);
                     }
                 }
@@ -1678,7 +1678,7 @@ namespace DeviceUI
                     if (obj2 is CheckBox)
                     {
                         var ck = (obj2 as CheckBox);
-                        ck.Click += new RoutedEventHandler(RadioButton_Click3);
+                        ck.Click += new RoutedEventHandler(BrightnessCheckBox_Click);
                         radiosBrightness.Add(ck);
                     }
                 }
@@ -1687,7 +1687,7 @@ namespace DeviceUI
             InitLightSpeedBright(mPROFILE_TYPE.LightInfo.cbLightSpeed, mPROFILE_TYPE.LightInfo.cbLightBrightness);
         }
 
-        private void RadioButton_Click2(object sender, RoutedEventArgs e)
+        private void SpeedCheckBox_Click(object sender, RoutedEventArgs e)
         {
             var tag = Convert.ToInt16(((CheckBox)sender).Tag);
             btnSpeed.Tag = tag;
@@ -1706,7 +1706,7 @@ namespace DeviceUI
             LightSetting();
         }
 
-        private void RadioButton_Click3(object sender, RoutedEventArgs e)
+        private void BrightnessCheckBox_Click(object sender, RoutedEventArgs e)
         {
             var tag = Convert.ToInt16(((CheckBox)sender).Tag);
             btnBrightness.Tag = tag;
@@ -1794,17 +1794,17 @@ namespace DeviceUI
         {
             if (Applybtn != null)
             {
-                byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return (object)v == Applybtn; }));
+                byte CheckKeyIndex = Convert.ToByte(KeyFunctionList.ToList().FindIndex((RadioButton v) => { return v == Applybtn; }));
                 if (lb_ApplyMacro.SelectedIndex >= 0)
                 {
                     var tempID = lb_ApplyMacro.SelectedItem as MacroData;
                     var id = tempID.ID.ToString();
                     var FirstMacro = macroSDK.Get_MACRO_DATA_EX(id);
                     var DEVMacro = Device_SDK.GetKeyFunction(mDeviceCLS.DEVICE_ID,
-                        (byte)CheckKeyIndex, this.mPROFILE_TYPE.KeyTable[CheckKeyIndex].cbFunctionIndex);
+                        CheckKeyIndex, this.mPROFILE_TYPE.KeyTable[CheckKeyIndex].cbFunctionIndex);
                     if (CheckMacro(DEVMacro, FirstMacro))
                     {
-                        if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, (byte)CheckKeyIndex, 0x98, FirstMacro))
+                        if (Device_SDK.SetMacro(mDeviceCLS.DEVICE_ID, CheckKeyIndex, 0x98, FirstMacro))
                         {
                             MACRO_DATA = FirstMacro;
                             rbMacro.IsChecked = true;
@@ -1823,14 +1823,14 @@ namespace DeviceUI
             }
         }
 
-        public bool CheckMacro(MacroAPI.MACRO_DATA_EX loaclMacro, MacroAPI.MACRO_DATA_EX DeviceMacro)
+        public bool CheckMacro(MacroAPI.MACRO_DATA_EX DeviceMacro, MacroAPI.MACRO_DATA_EX localMacro)
         {
             bool Flag = true;
-            if (loaclMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize &&
-             loaclMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName) &&
-             loaclMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID) &&
-             loaclMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag &&
-             loaclMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable))
+            if (localMacro.MacroData.Head.wSize == DeviceMacro.MacroData.Head.wSize &&
+             localMacro.MacroData.Head.chName.SequenceEqual(DeviceMacro.MacroData.Head.chName) &&
+             localMacro.Head.szMacroID.SequenceEqual(DeviceMacro.Head.szMacroID) &&
+             localMacro.MacroData.Data.cbFlag == DeviceMacro.MacroData.Data.cbFlag &&
+             localMacro.MacroData.Data.KeyTable.SequenceEqual(DeviceMacro.MacroData.Data.KeyTable))
             {
                 Flag = false;
             }
@@ -1839,7 +1839,7 @@ namespace DeviceUI
 
         private void btnLightReset_Click(object sender, RoutedEventArgs e)
         {
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, (byte)2))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 2))
             {
                 Thread.Sleep(500);
                 SwitchProfile();
@@ -1849,7 +1849,7 @@ namespace DeviceUI
 
         private void btnDIYReset_Click(object sender, RoutedEventArgs e)
         {
-            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, (byte)1))
+            if (Device_SDK.All_RestoreFactory(mDeviceCLS.DEVICE_ID, 1))
             {
                 Thread.Sleep(500);
                 SwitchProfile();

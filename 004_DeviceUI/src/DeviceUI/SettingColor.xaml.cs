@@ -12,7 +12,7 @@ namespace DeviceUI
     /// </summary>
     public partial class SettingColor : Window
     {
-        public System.Drawing.Bitmap Map;
+        public Bitmap Map;
         public SettingColor()
         {
             InitializeComponent();
@@ -30,7 +30,7 @@ namespace DeviceUI
         public void GetMap()
         {
             var tempSource = (BitmapSource)imgColorGrid.Source;//dst:类型为Image
-            Map = new System.Drawing.Bitmap(tempSource.PixelWidth, tempSource.PixelHeight,System.Drawing.Imaging.PixelFormat.Format32bppPArgb);//form32bppPArgb
+            Map = new Bitmap(tempSource.PixelWidth, tempSource.PixelHeight,System.Drawing.Imaging.PixelFormat.Format32bppPArgb);//form32bppPArgb
             //把色盘图像的像素复制到Map
             System.Drawing.Imaging.BitmapData bd = Map.LockBits(new Rectangle(System.Drawing.Point.Empty, Map.Size),
                 System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);

@@ -187,10 +187,10 @@ namespace DeviceUI.SDK
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public struct TEST
+        public struct RAPID_TRIGGER_TRANSLATE_TABLE
         {
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 68)]
-            public RAPID_TRIGGER_TRANSLATE_INFO[] _INFO;
+            public RAPID_TRIGGER_TRANSLATE_INFO[] TranslateTable;
         }
 
 
@@ -388,7 +388,7 @@ namespace DeviceUI.SDK
             int Count = GetProfileCount(DEVID);
             for (int i = 0; i < Count; i++)
             {
-                DeviceApi_GetProfileName(new StringBuilder(DEVID), Convert.ToInt32(i), name, Convert.ToByte((name.Capacity)));
+                DeviceApi_GetProfileName(new StringBuilder(DEVID), i, name, Convert.ToByte((name.Capacity)));
                 if (name.Length > 0)
                     if (Internationalization.FindString("Utility.Profile.Onboard") == name.ToString())
                     {
@@ -472,9 +472,7 @@ namespace DeviceUI.SDK
             byte[] FunctionID = new byte[] { FunctionIndex, 0 };
             int size = buffer.Length;
             DeviceApi_GetKeyFunction(new StringBuilder(DEVID), KEYBOARD_LAYER_LEVEL_NORMAL, Key, FunctionID, buffer, out size);
-            MACRO_DATA_EX data = (MACRO_DATA_EX)ByteToStruct(buffer, typeof(MACRO_DATA_EX));
-
-            return data;
+            return (MACRO_DATA_EX)ByteToStruct(buffer, typeof(MACRO_DATA_EX));
             
         }
 
@@ -486,8 +484,7 @@ namespace DeviceUI.SDK
             byte[] buf = StructToBytes(new RAPID_TRIGGER_TRANSLATE_INFO() { cbIndex = i });
             int length = buf.Length;
             DeviceApi_GetRapidTriggle(new StringBuilder(DEVICE), buf, out length);
-            var data = (RAPID_TRIGGER_TRANSLATE_INFO)ByteToStruct(buf, typeof(RAPID_TRIGGER_TRANSLATE_INFO));
-            return data;
+            return (RAPID_TRIGGER_TRANSLATE_INFO)ByteToStruct(buf, typeof(RAPID_TRIGGER_TRANSLATE_INFO));
         }
 
         /// <summary>
@@ -495,11 +492,11 @@ namespace DeviceUI.SDK
         /// </summary>
         public static bool SetTRIGGER_TRANSLATE(string DEVID, RAPID_TRIGGER_TRANSLATE_INFO[] list, byte size)
         {
-            TEST test;
-            test = new TEST();
-            test._INFO = list;
-            byte length = (byte)(Marshal.SizeOf(test._INFO[0]) * size);
-            byte[] buf = StructToBytes(test);
+            RAPID_TRIGGER_TRANSLATE_TABLE table;
+            table = new RAPID_TRIGGER_TRANSLATE_TABLE();
+            table.TranslateTable = list;
+            byte length = (byte)(Marshal.SizeOf(table.TranslateTable[0]) * size);
+            byte[] buf = StructToBytes(table);
 
             return DeviceApi_SetRapidTriggle(new StringBuilder(DEVID), buf, length);
         }

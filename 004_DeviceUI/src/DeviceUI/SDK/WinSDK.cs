@@ -47,10 +47,10 @@ namespace DeviceUI.SDK
         public static float GetScreenScalingFactor()
         {
             IntPtr hDC = WinSDK.GetDC(GetDesktopWindow());
-            int Physicalheight = WinSDK.GetDeviceCaps(hDC, WinSDK.DESKTOPHORZRES);
+            int PhysicalWidth = WinSDK.GetDeviceCaps(hDC, WinSDK.DESKTOPHORZRES);
             WinSDK.ReleaseDC(GetDesktopWindow(), hDC);
 
-            float ScreenScalingFactor = (float)Physicalheight / (float)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
+            float ScreenScalingFactor = (float)PhysicalWidth / (float)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
 
             return 1 / ScreenScalingFactor;
         }

@@ -225,14 +225,14 @@ namespace DeviceUI.SDK
         #region getLow4
         public static int GetLow4(byte data)
         {
-            return (sbyte)(data & 0x0f);
+            return data & 0x0f;
         }
         #endregion
 
         #region getHeight4
         public static int getHeight4(byte data)
         {
-            return (sbyte)((data & 0xf0) >> 4);
+            return (data & 0xf0) >> 4;
         }
         #endregion
 
