@@ -154,7 +154,7 @@ namespace MacroUI
 
             // Index 0 is the lowest bit. For data 0x05, indexes 0 and 2 give 1 and index 1 gives
             // 0; any index outside 0 to 7 gives 0.
-            return ((data & (byte)bit) == (byte)bit) ? 1 : 0;
+            return ((data & bit) == bit) ? 1 : 0;
         }
 
         /// <summary>
@@ -179,11 +179,9 @@ namespace MacroUI
 
         public static UInt16 set16_bit(int time, int key)
         {
-            ushort data = 0x00;
             // The low bit of key lands in bit 15 and time fills the lower bits; time 100 with key
             // 1 gives 0x8064 (32868), and with key 0 gives 100.
-            data = (UInt16)(((key & 0x01) << 15) | time);
-            return data;
+            return (UInt16)(((key & 0x01) << 15) | time);
         }
 
         /// <summary>
@@ -208,8 +206,7 @@ namespace MacroUI
                 }
             }
             // All remaining zero bytes are then removed, so {0x31, 0x32, 0, 254} yields "12".
-            String id = Encoding.UTF8.GetString(cc).Replace("\0", "");
-            return id;
+            return Encoding.UTF8.GetString(cc).Replace("\0", "");
         }
     }
 }
